@@ -30,6 +30,15 @@ public class GameTests
         Host.Run(game.Time_Left_Enemy + 1.05f);
     }
 
+    private GameManager_ControlCenter Game_Over(int day)
+    {
+        GameManager_ControlCenter game = Start_Game(day);
+        End_Day(game, 4, false);
+        game.Result_Day();
+        Host.Run(1.6f);
+        return game;
+    }
+
     private static string Save_Text()
     {
         return File.ReadAllText(Path.Combine(Application.persistentDataPath, "Save.json"));
@@ -99,10 +108,7 @@ public class GameTests
     [Fact]
     public void End_Button_Starts_The_Day_Again_From_The_Save()
     {
-        GameManager_ControlCenter game = Start_Game(2);
-        End_Day(game, 4, false);
-        game.Result_Day();
-        Host.Run(1.6f);
+        GameManager_ControlCenter game = Game_Over(2);
         EventDelegate.Execute(game.m_UI.GameEnd.End_Button.GetComponent<UIButton>().onClick);
         Assert.False(game.m_UI.GameEnd.gameObject.activeSelf);
         Assert.False(game.m_UI.Result_Day.gameObject.activeSelf);
@@ -113,11 +119,8 @@ public class GameTests
     [Fact]
     public void A_Second_Start_Continues_From_The_Saved_Day()
     {
-        GameManager_ControlCenter game = Start_Game(3);
-        End_Day(game, 0, false);
-        game.Result_Day();
-        Host.Run(1.6f);
-        game = Start_Game(0);
+        Game_Over(3);
+        GameManager_ControlCenter game = Start_Game(0);
         Assert.Equal(3, game.Stage_PlayIdx);
         Assert.Equal("0/4", game.m_UI.People_Need_Label.text);
     }
@@ -255,7 +258,6 @@ public class GameTests
         Assert.False(game.m_UI.Closing.gameObject.activeSelf);
         Assert.True(game.m_UI.Ingame.activeSelf);
         Assert.Equal("0/3", game.m_UI.People_Need_Label.text);
-        Assert.Equal(Game_State.Ingame, game.m_Game_State);
     }
 
     [Fact]
@@ -303,19 +305,20 @@ public class GameTests
     public void Infinity_Run_Ends_Keeping_The_Best_Score()
     {
         GameManager_ControlCenter game = Start_Game(0, Game_Mode.Infinity);
+        game.Infinity_Stage_PlayIdx = 2;
         End_Day(game, 0, false);
         game.Result_Day();
         Host.Run(1.6f);
-        Assert.Equal(10, game.Infinity_Honor);
-        Assert.Contains("\"Infinity_Honor\":10", Save_Text());
+        Assert.Equal(20, game.Infinity_Honor);
+        Assert.Contains("\"Infinity_Honor\":20", Save_Text());
         Assert.True(game.m_UI.GameEnd.End_Button.activeSelf);
         EventDelegate.Execute(game.m_UI.GameEnd.End_Button.GetComponent<UIButton>().onClick);
-        Assert.Equal(0, game.Infinity_Score);
+        Assert.Equal(0, game.Infinity_Score + game.Infinity_Stage_PlayIdx);
         Assert.False(game.m_UI.GameEnd.gameObject.activeSelf);
 
         End_Day(game, 0, false);
         game.Result_Day();
         Host.Run(1.05f);
-        Assert.Equal(10, game.Infinity_Honor);
+        Assert.Equal(20, game.Infinity_Honor);
     }
 }

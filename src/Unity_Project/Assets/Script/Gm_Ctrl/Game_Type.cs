@@ -14,7 +14,6 @@ public enum Game_Mode
 
 public enum Infinity_Event
 {
-    None,
     Idx_4_brokenClock = 4
 }
 
