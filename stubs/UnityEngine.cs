@@ -33,27 +33,23 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : Component
         {
-            foreach (Component c in this.components)
-            {
-                if (c is T found) { return found; }
-            }
-            return (T)this.AddComponent(typeof(T));
+            return this.Find<T>(false) ?? (T)this.AddComponent(typeof(T));
         }
 
         public T GetComponentInChildren<T>() where T : Component
         {
-            return this.Find<T>() ?? this.GetComponent<T>();
+            return this.Find<T>(true) ?? this.GetComponent<T>();
         }
 
-        private T Find<T>() where T : Component
+        private T Find<T>(bool children) where T : Component
         {
             foreach (Component c in this.components)
             {
                 if (c is T found) { return found; }
             }
-            foreach (Transform child in this.transform.children)
+            for (int i = 0; children && i < this.transform.children.Count; i++)
             {
-                T found = child.gameObject.Find<T>();
+                T found = this.transform.children[i].gameObject.Find<T>(true);
                 if (found != null) { return found; }
             }
             return null;
