@@ -383,7 +383,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
         {
             m_UI.EnterPart.ResetToBeginning();
             yield return new WaitForSeconds(1f);
-            if (this.Game_Over_Reason == "Peaple")
+            if (this.Game_Over_Reason == "People")
             {
                 m_UI.GameEnd.BG_Sprite.atlas = FindAtlas("Ending");
                 m_UI.GameEnd.BG_Sprite.spriteName = "ed_2";

@@ -53,7 +53,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
             {
                 Time_Left_Enemy = 0;
                 Game_Clear = m_Day_Stat.Need_People >= Need_People && m_Player_Stat.People > 0;
-                Game_Over_Reason = m_Player_Stat.People > 0 ? string.Empty : "Peaple";
+                Game_Over_Reason = m_Player_Stat.People > 0 ? string.Empty : "People";
                 StartCoroutine(Game_Over_C());
             }
         }
