@@ -34,7 +34,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
         {
             m_Player_Stat.People = 0;
         }
-        int Add_People = (int)((m_Day_Stat.People_Pass + m_Day_Stat.Zombie_Pass) * Add_People_Percent / 100);
+        int Add_People = (m_Day_Stat.People_Pass + m_Day_Stat.Zombie_Pass) * Add_People_Percent / 100;
         this.m_UI.Result_Day.Info_Left.text = this.m_Player_Stat.People.ToString();
         Infinity_Score = Infinity_Score + m_Day_Stat.People_Pass + m_Day_Stat.Zombie_Pass;
         if(Add_People > 0)
@@ -44,7 +44,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
         }
         if (check_Supervisor)
         {
-            this.m_UI.Result_Day.Info_Bonus.text = ("Bonus : " + (m_Day_Stat.People_Pass + m_Day_Stat.Zombie_Pass).ToString()).ToString();
+            this.m_UI.Result_Day.Info_Bonus.text = "Bonus : " + (m_Day_Stat.People_Pass + m_Day_Stat.Zombie_Pass).ToString();
             m_Player_Stat.People += (m_Day_Stat.People_Pass + m_Day_Stat.Zombie_Pass);
             this.m_UI.Result_Day.Info_Bonus.gameObject.SetActive(true);
         }
@@ -76,7 +76,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
                 }
             }
         }
-        this.m_UI.Result_Day.Info_Need.text = (this.m_Day_Stat.Need_People.ToString() + "/" + Need_People.ToString()).ToString();
+        this.m_UI.Result_Day.Info_Need.text = this.m_Day_Stat.Need_People.ToString() + "/" + Need_People.ToString();
         
         this.m_UI.Result_Day.Info_Next_Button.SetActive(false);
 
@@ -106,7 +106,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
         m_UI.Timer.gameObject.SetActive(true);
         m_UI.InfoFly.InfoLabel.text = string.Empty;
         m_UI.Character.m_TalkBox_Label.text = string.Empty;
-        m_UI.People_Need_Label.text = "0/0".ToString();
+        m_UI.People_Need_Label.text = "0/0";
         Temp_Left_People = m_Player_Stat.People;
 
         m_UI.Ingame_Tutorial.Button_Pass.transform.localPosition = new Vector3(-51, 19, 0);
@@ -230,7 +230,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
     public void Show_AdOn(UnityEngine.Advertisements.ShowResult result)
     {
         Advertisement_Amount++;
-        AdBrixRmAOS.AdBrixRm.events(("ADview_" + Advertisement_Amount).ToString());
+        AdBrixRmAOS.AdBrixRm.events("ADview_" + Advertisement_Amount);
         this.m_UI.Result_Day.Connect_Internet.SetActive(false);
         this.m_UI.Result_Day.Info_Next_Button.SetActive(false);
         StartCoroutine(Check_Ending_Condition(Game_Clear));
@@ -558,7 +558,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
                     yield return new WaitForSeconds(1f);
                 }
                 this.m_UI.Closing.TextLabel.gameObject.SetActive(true);
-                this.m_UI.Closing.TextLabel.text = Translate_Text(m_Data.Ko); ;
+                this.m_UI.Closing.TextLabel.text = Translate_Text(m_Data.Ko);
                 this.m_UI.Closing.TextLabel.GetComponent<TypewriterEffect>().ResetToBeginning();
                 if (this.m_UI.Closing.LeftSide.gameObject.activeSelf)
                 {
