@@ -387,9 +387,8 @@ public partial class GameManager_ControlCenter : MonoBehaviour
             {
                 m_UI.GameEnd.BG_Sprite.atlas = FindAtlas("Ending");
                 m_UI.GameEnd.BG_Sprite.spriteName = "ed_2";
-                EventDelegate temp = new EventDelegate(this, "Reset_Continue");
                 m_UI.GameEnd.End_Button.GetComponent<UIButton>().onClick.Clear();
-                EventDelegate.Add(m_UI.GameEnd.End_Button.GetComponent<UIButton>().onClick, temp);
+                EventDelegate.Add(m_UI.GameEnd.End_Button.GetComponent<UIButton>().onClick, new EventDelegate(this, "Reset_Continue"));
                 if (this.m_Play_Save_Data.Game_ClearList.IndexOf(8) == -1)
                 {
                     this.Stage_PlayIdx = m_Player_Stat.Day;
@@ -402,9 +401,8 @@ public partial class GameManager_ControlCenter : MonoBehaviour
             {
                 m_UI.GameEnd.BG_Sprite.atlas = FindAtlas("Ending");
                 m_UI.GameEnd.BG_Sprite.spriteName = "ed_1";
-                EventDelegate temp = new EventDelegate(this, "Reset_Continue");
                 m_UI.GameEnd.End_Button.GetComponent<UIButton>().onClick.Clear();
-                EventDelegate.Add(m_UI.GameEnd.End_Button.GetComponent<UIButton>().onClick, temp);
+                EventDelegate.Add(m_UI.GameEnd.End_Button.GetComponent<UIButton>().onClick, new EventDelegate(this, "Reset_Continue"));
                 if (this.m_Play_Save_Data.Game_ClearList.IndexOf(7) == -1)
                 {
                     this.Stage_PlayIdx = m_Player_Stat.Day;
