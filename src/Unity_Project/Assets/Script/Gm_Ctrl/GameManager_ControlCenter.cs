@@ -460,44 +460,44 @@ public partial class GameManager_ControlCenter : MonoBehaviour
     }
     private System.Collections.IEnumerator Next_Result_Day_Talk_C()
     {
-        Scenario_CloseData m_Data = null;
+        Scenario_CloseData close_Data = null;
         Close_Decision_Switch = false;
         m_UI.Closing.Day_Closing_Talk.SetActive(true);
         m_UI.Closing.Next_Closing_Button.SetActive(false);
         m_UI.Closing.Next_Day_Button.SetActive(false);
         for (int i = 0; i < this.m_DataLoad.scenario_Close.dataArray.Length; i++)
         {
-            m_Data = this.m_DataLoad.scenario_Close.dataArray[i];
-            if (m_Data.Day == (Stage_PlayIdx + 1) && m_Data.Talk_idx == Closing_PlayIdx && m_Data.Select_character == talkPeople)
+            close_Data = this.m_DataLoad.scenario_Close.dataArray[i];
+            if (close_Data.Day == (Stage_PlayIdx + 1) && close_Data.Talk_idx == Closing_PlayIdx && close_Data.Select_character == talkPeople)
             {
-                if(m_Data.Condition_enter == "-")
+                if(close_Data.Condition_enter == "-")
                 {
                     break;
                 }
-                else if(m_Player_Stat.Find_Key(m_Data.Condition_enter) == m_Data.Condition_enter_value)
+                else if(m_Player_Stat.Find_Key(close_Data.Condition_enter) == close_Data.Condition_enter_value)
                 {
                     break;
                 }
             }
             else
             {
-                m_Data = null;
+                close_Data = null;
             }
         }
-        if (m_Data == null)
+        if (close_Data == null)
         {
             yield break;
         }
-        if (m_Data.Talk_idx == "Start")
+        if (close_Data.Talk_idx == "Start")
         {
             this.m_UI.Closing.LeftSide.gameObject.SetActive(false);
             this.m_UI.Closing.RightSide.gameObject.SetActive(false);
         }
-        switch (m_Data.Position)
+        switch (close_Data.Position)
         {
             case "Left":
-                this.m_UI.Closing.LeftSide.atlas = FindAtlas(m_Data.Character_atlas);
-                if (m_Data.Character_spritename == "-")
+                this.m_UI.Closing.LeftSide.atlas = FindAtlas(close_Data.Character_atlas);
+                if (close_Data.Character_spritename == "-")
                 {
                     this.m_UI.Closing.LeftSide.spriteName = "Dot";
                     this.m_UI.Closing.LeftSide.color = GeneralClass.HexToColor("FFFFFF01");
@@ -505,13 +505,13 @@ public partial class GameManager_ControlCenter : MonoBehaviour
                 }
                 else
                 {
-                    this.m_UI.Closing.LeftSide.spriteName = m_Data.Character_spritename;
+                    this.m_UI.Closing.LeftSide.spriteName = close_Data.Character_spritename;
                     this.m_UI.Closing.LeftSide.color = GeneralClass.HexToColor("FFFFFFFF");
                     this.m_UI.Closing.LeftSide.MakePixelPerfect();
                 }
-                m_UI.Closing.CharacterName.text = Translate_Text(m_Data.Character_name);
+                m_UI.Closing.CharacterName.text = Translate_Text(close_Data.Character_name);
                 m_UI.Closing.CharacterName.transform.localPosition = new Vector3(-356f, 101f, 0f);
-                if (!this.m_UI.Closing.LeftSide.gameObject.activeSelf && m_Data.Character_spritename != "-")
+                if (!this.m_UI.Closing.LeftSide.gameObject.activeSelf && close_Data.Character_spritename != "-")
                 {
                     m_UI.Closing.TextLabel.gameObject.SetActive(false);
                     yield return new WaitForSeconds(0.5f);
@@ -522,7 +522,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
                     yield return new WaitForSeconds(1f);
                 }
                 m_UI.Closing.TextLabel.gameObject.SetActive(true);
-                m_UI.Closing.TextLabel.text = Translate_Text(m_Data.Ko);
+                m_UI.Closing.TextLabel.text = Translate_Text(close_Data.Ko);
                 m_UI.Closing.TextLabel.GetComponent<TypewriterEffect>().ResetToBeginning();
                 if (this.m_UI.Closing.RightSide.gameObject.activeSelf)
                 {
@@ -530,8 +530,8 @@ public partial class GameManager_ControlCenter : MonoBehaviour
                 }
                 break;
             case "Right":
-                this.m_UI.Closing.RightSide.atlas = FindAtlas(m_Data.Character_atlas);
-                if(m_Data.Character_spritename == "-")
+                this.m_UI.Closing.RightSide.atlas = FindAtlas(close_Data.Character_atlas);
+                if(close_Data.Character_spritename == "-")
                 {
                     this.m_UI.Closing.RightSide.spriteName = "Dot";
                     this.m_UI.Closing.RightSide.color = GeneralClass.HexToColor("FFFFFF01");
@@ -539,13 +539,13 @@ public partial class GameManager_ControlCenter : MonoBehaviour
                 }
                 else
                 {
-                    this.m_UI.Closing.RightSide.spriteName = m_Data.Character_spritename;
+                    this.m_UI.Closing.RightSide.spriteName = close_Data.Character_spritename;
                     this.m_UI.Closing.RightSide.color = GeneralClass.HexToColor("FFFFFFFF");
                     this.m_UI.Closing.RightSide.MakePixelPerfect();
                 }
-                this.m_UI.Closing.CharacterName.text = Translate_Text(m_Data.Character_name);
+                this.m_UI.Closing.CharacterName.text = Translate_Text(close_Data.Character_name);
                 this.m_UI.Closing.CharacterName.transform.localPosition = new Vector3(286f, 101f, 0f);
-                if (!this.m_UI.Closing.RightSide.gameObject.activeSelf && m_Data.Character_spritename != "-")
+                if (!this.m_UI.Closing.RightSide.gameObject.activeSelf && close_Data.Character_spritename != "-")
                 {
                     this.m_UI.Closing.TextLabel.gameObject.SetActive(false);
                     yield return new WaitForSeconds(0.5f);
@@ -556,7 +556,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
                     yield return new WaitForSeconds(1f);
                 }
                 this.m_UI.Closing.TextLabel.gameObject.SetActive(true);
-                this.m_UI.Closing.TextLabel.text = Translate_Text(m_Data.Ko);
+                this.m_UI.Closing.TextLabel.text = Translate_Text(close_Data.Ko);
                 this.m_UI.Closing.TextLabel.GetComponent<TypewriterEffect>().ResetToBeginning();
                 if (this.m_UI.Closing.LeftSide.gameObject.activeSelf)
                 {
@@ -565,8 +565,8 @@ public partial class GameManager_ControlCenter : MonoBehaviour
                 break;
             case "Event_00":
                 m_UI.Closing.EventList[0].GetComponent<TweenPosition>().ResetToBeginning();
-                m_UI.Closing.EventList[0].GetComponentInChildren<UISprite>().spriteName = m_Data.Character_spritename;
-                m_UI.Closing.EventList[0].GetComponentInChildren<UILabel>().text = Translate_Text(m_Data.Ko);
+                m_UI.Closing.EventList[0].GetComponentInChildren<UISprite>().spriteName = close_Data.Character_spritename;
+                m_UI.Closing.EventList[0].GetComponentInChildren<UILabel>().text = Translate_Text(close_Data.Ko);
                 m_UI.Closing.EventList[0].SetActive(true);
                 break;
             case "Event_01":
@@ -574,20 +574,20 @@ public partial class GameManager_ControlCenter : MonoBehaviour
                 m_UI.Closing.EventList[1].SetActive(true);
                 break;
         }
-        Effect_Sound_Play(m_Data.Sf_play, -1);
-        Closing_PlayIdx = m_Data.Next_talk_idx;
-        if (m_Data.Decision == 1)
+        Effect_Sound_Play(close_Data.Sf_play, -1);
+        Closing_PlayIdx = close_Data.Next_talk_idx;
+        if (close_Data.Decision == 1)
         {
             Close_Decision_Switch = true;
-            temp_close_Data = m_Data;
+            temp_close_Data = close_Data;
             for (int i = 0; i < this.m_UI.Openning.Decision_ButtonList.Length; i++)
             {
                 m_UI.Closing.Decision_ButtonList[i].SetActive(false);
             }
-            for (int i = 0; i < m_Data.Answer.Length; i++)
+            for (int i = 0; i < close_Data.Answer.Length; i++)
             {
                 m_UI.Closing.Decision_ButtonList[i].SetActive(true);
-                m_UI.Closing.Decision_UILabelList[i].text = Translate_Text(m_Data.Answer[i]);
+                m_UI.Closing.Decision_UILabelList[i].text = Translate_Text(close_Data.Answer[i]);
             }
         }
         else
@@ -597,7 +597,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
                 m_UI.Closing.Decision_ButtonList[i].SetActive(false);
             }
         }
-        switch (m_Data.Close)
+        switch (close_Data.Close)
         {
             case "Right":
                 m_UI.Closing.TextLabel.gameObject.SetActive(false);
