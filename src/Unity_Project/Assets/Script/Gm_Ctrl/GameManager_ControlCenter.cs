@@ -119,7 +119,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
 
         Stage_Info_Set(Stage_PlayIdx);
         Event_Stage_Set();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < QuestList.Length; i++)
         {
             QuestList[i].SetActive(false);
         }
@@ -255,7 +255,7 @@ public partial class GameManager_ControlCenter : MonoBehaviour
         {
             m_UI.Closing.Tutorial.SetActive(false);
         }
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < m_UI.Closing.ButtonList.Length; i++)
         {
             m_UI.Closing.ButtonList[i].SetActive(false);
             m_UI.Closing.SpriteList[i].gameObject.SetActive(false);
